@@ -1,0 +1,32 @@
+using System;
+
+namespace Glance
+{
+    /// <summary>
+    /// Glance guest session object.  This object represents the guest side of a remote control or remote support session.
+    /// </summary>
+    public partial class GuestSession : Session, IDisposable
+    {
+        protected unsafe _Glance.GuestSession* nativeGuestSession;
+
+        protected override unsafe _Glance.GlanceSession* glanceSession() { return (_Glance.GlanceSession*)nativeGuestSession; }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                OnDestroy();
+            }
+            else
+            {
+                OnFinalize();
+            }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}

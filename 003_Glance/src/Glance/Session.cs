@@ -1,0 +1,220 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+
+namespace Glance
+{
+    /// <summary>
+    /// Glance session object.  This object represents a base glance session for both host and guest sessions.
+    /// </summary>
+    public abstract partial class Session : Base
+    {
+        private _MaskingInfo _maskingInfo;
+
+        protected abstract unsafe _Glance.GlanceSession* glanceSession();
+
+        // Static methods
+
+        /// <summary>
+        /// Returns the count of monitors in use by the session.
+        /// </summary>
+        public static int GetDisplayCount()
+        {
+            int count = 0;
+            try
+            {
+                count = Module1.SessionGetDisplayCount();
+            }
+            catch (Exception ex)
+            {
+                Module1.HandleException(ex);
+            }
+            return count;
+        }
+
+        /// <summary>
+        /// Returns the index of the primary monitor.
+        /// </summary>
+        public static int GetMainMonitor()
+        {
+            int main = 0;
+            try
+            {
+                main = Module1.SessionGetMainMonitor();
+            }
+            catch (Exception ex)
+            {
+                Module1.HandleException(ex);
+            }
+            return main;
+        }
+
+        /// <summary>
+        /// Displays information on all attached monitors.
+        /// </summary>
+        public static void IdentifyMonitors()
+        {
+            try
+            {
+                Module1.SessionIdentifyMonitors();
+            }
+            catch (Exception ex)
+            {
+                Module1.HandleException(ex);
+            }
+        }
+
+        /// <summary>
+        /// Returns the display type of a monitor given by index.
+        /// </summary>
+        public static DisplayType GetDisplayType(int n)
+        {
+            _Glance.DisplayType type = default(_Glance.DisplayType);
+            try
+            {
+                type = Module1.SessionGetDisplayType(n);
+            }
+            catch (Exception ex)
+            {
+                Module1.HandleException(ex);
+            }
+            return (DisplayType)type;
+        }
+
+        // Instance methods
+
+        /// <summary>
+        /// Checks if a Glance type action is currently active.
+        /// </summary>
+        public unsafe bool CanInvokeAction(Action action)
+        {
+            bool yes = false;
+            try
+            {
+                _Glance.Action a = (_Glance.Action)action;
+                yes = Module1.SessionCanInvokeAction(glanceSession(), a);
+            }
+            catch (Exception ex)
+            {
+                Module1.HandleException(ex);
+            }
+            return yes;
+        }
+
+        /// <summary>
+        /// Invokes a Glance action.
+        /// </summary>
+        public unsafe void InvokeAction(Action action)
+        {
+            try
+            {
+                _Glance.Action a = (_Glance.Action)action;
+                Module1.SessionInvokeAction(glanceSession(), a);
+            }
+            catch (Exception ex)
+            {
+                Module1.HandleException(ex);
+            }
+        }
+
+        /// <summary>
+        /// Draws a region at position on the remote monitor.
+        /// </summary>
+        /// <param name="x">The x location of the drawn region.</param>
+        /// <param name="y">The y location of the drawn region.</param>
+        /// <param name="width">The width of the drawn region.</param>
+        /// <param name="height">The height of the drawn region.</param>
+        /// <param name="fade">Indicates whether or not the drawn region should fade.</param>
+        public unsafe void DrawGesture(int x, int y, int width, int height, bool fade)
+        {
+            try
+            {
+                Module1.SessionDrawGesture(glanceSession(), x, y, width, height, fade);
+            }
+            catch (Exception ex)
+            {
+                Module1.HandleException(ex);
+            }
+        }
+
+        /// <summary>
+        /// Darkens the viewer to improve contrast with the gesture.
+        /// </summary>
+        /// <param name="dim">Indicates whether or not the viewer should darken.</param>
+        public unsafe void DimViewer(bool dim)
+        {
+            try
+            {
+                Module1.SessionDimViewer(glanceSession(), dim);
+            }
+            catch (Exception ex)
+            {
+                Module1.HandleException(ex);
+            }
+        }
+
+        /// <summary>
+        /// Ends the session.
+        /// </summary>
+        public unsafe void End()
+        {
+            try
+            {
+                Module1.SessionEnd(glanceSession());
+            }
+            catch (Exception ex)
+            {
+                Module1.HandleException(ex);
+            }
+        }
+
+        /// <summary>
+        /// Provides the position of the elements to mask during a session.
+        /// </summary>
+        /// <param name="hrgn">Region of the element to be masked.</param>
+        public delegate void OnMaskRegionHandler(IntPtr hrgn);
+
+        /// <summary>
+        /// Provides the position of the elements to mask during a session.
+        /// </summary>
+        public unsafe event OnMaskRegionHandler OnMaskRegion
+        {
+            add
+            {
+                if (_maskingInfo == null)
+                    _maskingInfo = new _MaskingInfo(this, glanceSession());
+                _maskingInfo.onMaskRegion += value;
+                _maskingInfo.InitMaskingCallback();
+            }
+            remove
+            {
+                _MaskingInfo masker = _maskingInfo;
+                if (masker != null)
+                {
+                    masker.onMaskRegion -= value;
+                    masker.CheckRemoveMaskingCallback();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Set a list of masked Win32 or WPF UI elements.
+        /// </summary>
+        /// <param name="elements">The elements to mask.</param>
+        public unsafe void SetMaskedElements(List<UIElement> elements)
+        {
+            if (_maskingInfo == null)
+                _maskingInfo = new _MaskingInfo(this, glanceSession());
+            _maskingInfo.SetMaskedElements(elements);
+        }
+
+        /// <summary>
+        /// Set a masked UI element with a specific window handle.
+        /// </summary>
+        public static unsafe void MaskUIElements(NativeWindowRegion* windowToRegion, List<UIElement> elements)
+        {
+            foreach (UIElement elem in elements)
+                MaskUIElement(windowToRegion, elem);
+        }
+    }
+}

@@ -1,0 +1,77 @@
+using System;
+
+namespace Glance
+{
+    /// <summary>
+    /// Glance Settings object.  This object represents the Glance Host Settings and Management object.
+    /// </summary>
+    public partial class Settings : Base, IDisposable
+    {
+        public enum DriverStatus
+        {
+            DriverNotInstalled = 0,
+            DriverInstallInProgress = 1,
+            DriverInstalledOK = 2,
+            DriverInstallRebootRequired = 3,
+            DriverInstallFailed = 4
+        }
+
+        public unsafe _Glance.Settings* nativeSettings;
+
+        public unsafe void Install()
+        {
+            try
+            {
+                Module1.SettingsInstall(nativeSettings);
+            }
+            catch (Exception ex)
+            {
+                Module1.HandleException(ex);
+            }
+        }
+
+        public unsafe void Uninstall()
+        {
+            try
+            {
+                Module1.SettingsUninstall(nativeSettings);
+            }
+            catch (Exception ex)
+            {
+                Module1.HandleException(ex);
+            }
+        }
+
+        public unsafe Settings.DriverStatus CheckInstall()
+        {
+            Settings.DriverStatus kmdrvStatus = Settings.DriverStatus.DriverNotInstalled;
+            try
+            {
+                kmdrvStatus = (Settings.DriverStatus)Module1.SettingsCheckInstall(nativeSettings);
+            }
+            catch (Exception ex)
+            {
+                Module1.HandleException(ex);
+            }
+            return kmdrvStatus;
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                OnDestroy();
+            }
+            else
+            {
+                OnFinalize();
+            }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using System.Windows;
+using System.Windows.Threading;
+
+namespace Glance
+{
+    public partial class _MaskingInfo
+    {
+        public Session session;
+        public unsafe _Glance.GlanceSession* sessioni;
+        public Dictionary<Dispatcher, List<UIElement>> maskedElements;
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe delegate bool MaskingCallbackDelegate(NativeWindowRegion* hwnd, void* mask);
+        public MaskingCallbackDelegate maskingCallbackDelegate;
+        public Session.OnMaskRegionHandler onMaskRegion;
+
+        public unsafe _MaskingInfo() { session = null; sessioni = null; }
+        public unsafe _MaskingInfo(Session ssn, _Glance.GlanceSession* ssni) { session = ssn; sessioni = ssni; }
+
+        public void SetMaskedElements(List<UIElement> elements)
+        {
+            // Group elements per owner thread
+            List<UIElement> list = null;
+            if (elements != null && elements.Count > 0)
+            {
+                Dictionary<Dispatcher, List<UIElement>> newelements = new Dictionary<Dispatcher, List<UIElement>>();
+                foreach (UIElement elem in elements)
+                {
+                    list = null;
+                    if (!newelements.TryGetValue(elem.Dispatcher, out list))
+                    {
+                        list = new List<UIElement>();
+                        newelements[elem.Dispatcher] = list;
+                    }
+                    list.Add(elem);
+                }
+                this.maskedElements = newelements;
+                InitMaskingCallback();
+            }
+            else
+            {
+                this.maskedElements = null;
+                CheckRemoveMaskingCallback();
+            }
+        }
+
+        public unsafe void CheckRemoveMaskingCallback()
+        {
+            if (this.onMaskRegion == null && this.maskedElements == null)
+            {
+                this.maskingCallbackDelegate = null;
+                _Glance.GlanceSession* sessioni = this.sessioni;
+                if (sessioni != null)
+                    Module1.SessionSetMasker(sessioni, null, null);     // Remove the masking callback within the session
+                else
+                    Module1.VisitorSetMasker(null, null);
+            }
+        }
+    }
+}
