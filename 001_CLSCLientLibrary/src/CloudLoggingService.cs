@@ -380,7 +380,7 @@ namespace CLSCLientLibrary
 				factDataBuilder.Append(currentEventLogDataBuilder);
 			}
 
-			if (factDataBuilder.Length > 0)
+			if (factDataBuilder.Length > 0 || payloads.Count == 0)
 			{
 				payloads.Add(factDataBuilder.ToString());
 			}
