@@ -83,4 +83,13 @@ internal struct _SECURITY_ATTRIBUTES
 {
     private Int64 alignmentMember;
 }
+namespace std
+{
+    [StructLayout(LayoutKind.Sequential, Size = 16)]
+    [NativeCppClass]
+    public struct NativeWindowRegion
+    {
+        private Int64 alignmentMember;
+    }
+}
 internal unsafe delegate void MaskUIElementsDelegate(std.NativeWindowRegion* windowToRegion, List<UIElement> elements);

@@ -79,6 +79,13 @@ namespace Glance
         EventPresenceSendFail = 41,
         EventPresenceNotConfigured = 42,
         EventPresenceDisconnected = 43,
+        VisitorStartSessionFail = 44,
+        VisitorSessionStarted = 45,
+        VisitorSessionEnded = 46,
+        VisitorConnectionExceptionEvent = 47,
+        VisitorAgentPasswordNeeded = 48,
+        VisitorSwitchAgent = 49,
+        VisitorAgentJoinedEvent = 50,
     }
 
     public enum EventType
@@ -88,6 +95,7 @@ namespace Glance
         EventWarning = 2,
         EventError = 3,
         EventAssertFail = 4,
+        ErrorFatal = 5,
     }
 
     [Flags]

@@ -11,6 +11,25 @@ namespace Glance
 
         protected override unsafe _Glance.GlanceSession* glanceSession() { return (_Glance.GlanceSession*)nativeGuestSession; }
 
+        public unsafe GuestSession()
+        {
+            nativeGuestSession = Module1.GuestSessionCreate();
+        }
+
+        private unsafe void OnDestroy()
+        {
+            if (nativeGuestSession != null)
+            {
+                Module1.Delete(nativeGuestSession);
+                nativeGuestSession = null;
+            }
+        }
+
+        private void OnFinalize()
+        {
+            OnDestroy();
+        }
+
         protected virtual void Dispose(bool disposing)
         {
             if (disposing)

@@ -12,6 +12,26 @@ namespace Glance
 
         protected override unsafe _Glance.GlanceSession* glanceSession() { return (_Glance.GlanceSession*)nativeHostSession; }
 
+        public unsafe HostSession(User user)
+        {
+            this.user = user;
+            nativeHostSession = Module1.HostSessionCreate(user.nativeUser);
+        }
+
+        private unsafe void OnDestroy()
+        {
+            if (nativeHostSession != null)
+            {
+                Module1.Delete(nativeHostSession);
+                nativeHostSession = null;
+            }
+        }
+
+        private void OnFinalize()
+        {
+            OnDestroy();
+        }
+
         protected virtual void Dispose(bool disposing)
         {
             if (disposing)

@@ -42,6 +42,14 @@ namespace Glance
             code = c; type = t; message = m; properties = new Dictionary<string, string>();
         }
 
+        internal unsafe Event(_Glance.Event* e)
+        {
+            code = (EventCode)Module1.EventGetCode(e);
+            type = (EventType)Module1.EventGetType(e);
+            message = Module1.EventGetMessage(e);
+            properties = new Dictionary<string, string>(Module1.EventGetProperties(e));
+        }
+
         protected virtual void Dispose(bool disposing)
         {
             if (disposing)

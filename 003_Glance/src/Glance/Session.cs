@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using System.Windows.Interop;
 
 namespace Glance
 {
@@ -209,9 +210,22 @@ namespace Glance
         }
 
         /// <summary>
+        /// Adds the on-screen rectangle of a UI element to the region of its window.
+        /// </summary>
+        public static unsafe void MaskUIElement(std.NativeWindowRegion* windowToRegion, UIElement elem)
+        {
+            HwndSource source = PresentationSource.FromVisual(elem) as HwndSource;
+            if (source == null || !elem.IsVisible)
+                return;
+            Point topLeft = elem.PointToScreen(new Point(0, 0));
+            Point bottomRight = elem.PointToScreen(new Point(elem.RenderSize.Width, elem.RenderSize.Height));
+            Module1.NativeWindowRegionAdd(windowToRegion, source.Handle, (int)topLeft.X, (int)topLeft.Y, (int)bottomRight.X, (int)bottomRight.Y);
+        }
+
+        /// <summary>
         /// Set a masked UI element with a specific window handle.
         /// </summary>
-        public static unsafe void MaskUIElements(NativeWindowRegion* windowToRegion, List<UIElement> elements)
+        public static unsafe void MaskUIElements(std.NativeWindowRegion* windowToRegion, List<UIElement> elements)
         {
             foreach (UIElement elem in elements)
                 MaskUIElement(windowToRegion, elem);

@@ -18,6 +18,51 @@ namespace Glance
 
         public unsafe _Glance.Settings* nativeSettings;
 
+        public unsafe Settings()
+        {
+            nativeSettings = Module1.SettingsCreate();
+        }
+
+        public unsafe void Set(string name, string value)
+        {
+            try
+            {
+                Module1.SettingsSet(nativeSettings, name, value);
+            }
+            catch (Exception ex)
+            {
+                Module1.HandleException(ex);
+            }
+        }
+
+        public unsafe string Get(string name)
+        {
+            string value = null;
+            try
+            {
+                value = Module1.SettingsGet(nativeSettings, name);
+            }
+            catch (Exception ex)
+            {
+                Module1.HandleException(ex);
+            }
+            return value;
+        }
+
+        private unsafe void OnDestroy()
+        {
+            if (nativeSettings != null)
+            {
+                Module1.Delete(nativeSettings);
+                nativeSettings = null;
+            }
+        }
+
+        private void OnFinalize()
+        {
+            OnDestroy();
+        }
+
         public unsafe void Install()
         {
             try

@@ -9,6 +9,25 @@ namespace Glance
     {
         public unsafe _Glance.User* nativeUser;
 
+        public unsafe User()
+        {
+            nativeUser = Module1.UserCreate();
+        }
+
+        private unsafe void OnDestroy()
+        {
+            if (nativeUser != null)
+            {
+                Module1.Delete(nativeUser);
+                nativeUser = null;
+            }
+        }
+
+        private void OnFinalize()
+        {
+            OnDestroy();
+        }
+
         public unsafe void Authenticate()
         {
             try

@@ -127,7 +127,7 @@ namespace Glance
             _maskingInfo.SetMaskedElements(elements);
         }
 
-        public static unsafe void MaskUIElement(NativeWindowRegion* windowToRegion, UIElement e)
+        public static unsafe void MaskUIElement(std.NativeWindowRegion* windowToRegion, UIElement e)
         {
             try
             {
@@ -139,11 +139,87 @@ namespace Glance
             }
         }
 
-        public static unsafe void MaskUIElements(NativeWindowRegion* windowToRegion, List<UIElement> elements)
+        public static unsafe void MaskUIElements(std.NativeWindowRegion* windowToRegion, List<UIElement> elements)
         {
             try
             {
                 Session.MaskUIElements(windowToRegion, elements);
+            }
+            catch (Exception ex)
+            {
+                Module1.HandleException(ex);
+            }
+        }
+
+        public static void Init(int groupId, string token, string name, string email, string phone)
+        {
+            try
+            {
+                Module1.VisitorInit(groupId, token, name, email, phone);
+            }
+            catch (Exception ex)
+            {
+                Module1.HandleException(ex);
+            }
+        }
+
+        public static void StartSession()
+        {
+            try
+            {
+                Module1.VisitorStartSession();
+            }
+            catch (Exception ex)
+            {
+                Module1.HandleException(ex);
+            }
+        }
+
+        public static SessionInfo GetSessionInfo()
+        {
+            SessionInfo info = default(SessionInfo);
+            try
+            {
+                info = Module1.VisitorGetSessionInfo();
+            }
+            catch (Exception ex)
+            {
+                Module1.HandleException(ex);
+            }
+            return info;
+        }
+
+        public static void ShowDisplay(DisplayParams displayParams)
+        {
+            try
+            {
+                Module1.VisitorShowDisplay(displayParams);
+            }
+            catch (Exception ex)
+            {
+                Module1.HandleException(ex);
+            }
+        }
+
+        public static string GetDisplayName(int n)
+        {
+            string name = null;
+            try
+            {
+                name = Module1.VisitorGetDisplayName(n);
+            }
+            catch (Exception ex)
+            {
+                Module1.HandleException(ex);
+            }
+            return name;
+        }
+
+        public static void LeaveChildSession(string sessionType)
+        {
+            try
+            {
+                Module1.VisitorLeaveChildSession(sessionType);
             }
             catch (Exception ex)
             {

@@ -12,7 +12,7 @@ namespace Glance
         public Dictionary<Dispatcher, List<UIElement>> maskedElements;
 
         [return: MarshalAs(UnmanagedType.U1)]
-        public unsafe delegate bool MaskingCallbackDelegate(NativeWindowRegion* hwnd, void* mask);
+        public unsafe delegate bool MaskingCallbackDelegate(std.NativeWindowRegion* hwnd, void* mask);
         public MaskingCallbackDelegate maskingCallbackDelegate;
         public Session.OnMaskRegionHandler onMaskRegion;
 
@@ -44,6 +44,30 @@ namespace Glance
                 this.maskedElements = null;
                 CheckRemoveMaskingCallback();
             }
+        }
+
+        public unsafe void InitMaskingCallback()
+        {
+            this.maskingCallbackDelegate = (hwnd, mask) =>
+            {
+                Session.OnMaskRegionHandler handler = this.onMaskRegion;
+                if (handler != null)
+                    handler((System.IntPtr)mask);
+                Dictionary<Dispatcher, List<UIElement>> elements = this.maskedElements;
+                if (elements != null)
+                {
+                    System.IntPtr region = (System.IntPtr)hwnd;
+                    MaskUIElementsDelegate maskElements = Session.MaskUIElements;
+                    foreach (KeyValuePair<Dispatcher, List<UIElement>> group in elements)
+                        group.Key.Invoke(new System.Action(() => maskElements((std.NativeWindowRegion*)region, group.Value)));
+                }
+                return true;
+            };
+            _Glance.GlanceSession* sessioni = this.sessioni;
+            if (sessioni != null)
+                Module1.SessionSetMasker(sessioni, this.maskingCallbackDelegate, null);     // Set the masking callback within the session
+            else
+                Module1.VisitorSetMasker(this.maskingCallbackDelegate, null);
         }
 
         public unsafe void CheckRemoveMaskingCallback()

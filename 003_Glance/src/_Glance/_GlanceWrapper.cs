@@ -49,5 +49,50 @@ namespace _Glance
     {
         private Int64 alignmentMember;
     }
+
+    [StructLayout(LayoutKind.Sequential, Size = 16)]
+    [NativeCppClass]
+    public struct HostSession
+    {
+        private Int64 alignmentMember;
+    }
+
+    [StructLayout(LayoutKind.Sequential, Size = 8)]
+    [NativeCppClass]
+    public struct Settings
+    {
+        private Int64 alignmentMember;
+    }
+
+    [StructLayout(LayoutKind.Sequential, Size = 8)]
+    [NativeCppClass]
+    public struct User
+    {
+        private Int64 alignmentMember;
+    }
+
+    public enum DisplayType
+    {
+        Monitor = 0,
+        Device = 1,
+    }
+
+    public enum Action
+    {
+        ActionNone = 0,
+        ActionStartShow = 1,
+        ActionStartView = 2,
+        ActionShowDisplay = 3,
+        ActionPause = 4,
+        ActionUnpause = 5,
+        ActionFreeze = 6,
+        ActionUnfreeze = 7,
+        ActionEnableRemoteControl = 8,
+        ActionDisableRemoteControl = 9,
+        ActionEnableShowback = 10,
+        ActionDisableShowback = 11,
+        ActionEnableGestures = 12,
+        ActionDisableGestures = 13,
+    }
     #endregion
 }
