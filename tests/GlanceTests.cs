@@ -21,12 +21,15 @@ namespace Tests
             return true;
         }
 
+        // Keeps this thread's windows answering the engine while it waits.
         public Event Next(EventCode code)
         {
             Event e;
-            while (m_events.TryTake(out e, TimeSpan.FromSeconds(10)))
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while (watch.Elapsed < TimeSpan.FromSeconds(10))
             {
-                if (e.code == code)
+                System.Windows.Forms.Application.DoEvents();
+                if (m_events.TryTake(out e, 10) && e.code == code)
                     return e;
             }
             throw new TimeoutException($"no {code}");

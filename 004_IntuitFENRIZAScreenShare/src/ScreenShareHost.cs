@@ -23,6 +23,7 @@ using System.Runtime.InteropServices;
 using System.Web.Script.Serialization;
 using System.IO;
 using System.Reflection;
+using Action = System.Action;
 
 namespace Intuit.FENRIZA.ScreenShare
 {
@@ -530,7 +531,7 @@ namespace Intuit.FENRIZA.ScreenShare
                 // Runs after the synchronous Invoke returns, for any error or fatal event
                 // regardless of code. These events therefore get this telemetry in addition to
                 // anything their case sent.
-                if (ge.type == EventType.Error || ge.type == EventType.Error || ge.type == EventType.ErrorFatal)
+                if (ge.type == EventType.EventError || ge.type == EventType.EventError || ge.type == EventType.ErrorFatal)
                 {
                     Dictionary<string, string> values = new Dictionary<string, string>
                                 {
