@@ -187,6 +187,31 @@ namespace Tests
         }
 
         [Fact]
+        public void LogAsync_TwoRecordsOnOneService_EachCallBackGetsItsOwnAnswer()
+        {
+            var marks = new[] { Guid.NewGuid().ToString(), Guid.NewGuid().ToString() };
+            var service = CloudLoggerServiceFactory.GetLoggingService(Token, "qbdt", "tracking", ShippedConfiguration);
+            var calls = marks.Select(m => new List<CLSResponse>()).ToArray();
+            var done = marks.Select(m => new ManualResetEvent(false)).ToArray();
+
+            for (var i = 0; i < marks.Length; i++)
+            {
+                var index = i;
+                service.LogAsync("async", marks[i], MessageType.Info, new Dictionary<string, string>(), new Dictionary<string, string>(), r => { lock (calls) calls[index].Add(r); done[index].Set(); });
+            }
+
+            Assert.All(done, d => Assert.True(d.WaitOne(TimeSpan.FromSeconds(30))));
+            Thread.Sleep(500);
+            for (var i = 0; i < marks.Length; i++)
+            {
+                var response = Assert.Single(calls[i]);
+                Assert.Equal(Status.Succeeded, response.CLSStatus);
+                Assert.Contains(marks[i], response.Payload);
+                Assert.DoesNotContain(marks[1 - i], response.Payload);
+            }
+        }
+
+        [Fact]
         public void Gateway_SendsTheConfiguredHeaderWithTheDecryptedKey_AndSendsNothingWhenTheKeyDoesNotDecrypt()
         {
             var mark = Guid.NewGuid().ToString();

@@ -17,8 +17,7 @@ namespace CLSCLientLibrary
 
         public void SendDataAsync(Uri url, string data, Action<Status> responseCallBack)
         {
-            m_responseCallBack = responseCallBack;
-            SendToCloudLoggingServiceAsync(url, data);
+            SendToCloudLoggingServiceAsync(url, data, responseCallBack);
         }
 
         public Status SendDataSync(Uri url, string data)
@@ -43,7 +42,7 @@ namespace CLSCLientLibrary
             }
         }
 
-        private void SendToCloudLoggingServiceAsync(Uri url, string data)
+        private void SendToCloudLoggingServiceAsync(Uri url, string data, Action<Status> responseCallBack)
         {
             using (var webClient = new WebClient())
             {
@@ -52,16 +51,17 @@ namespace CLSCLientLibrary
 
                 webClient.UploadDataCompleted += UploadDataCallback;
                 var contentBytes = Encoding.ASCII.GetBytes(data);
-                webClient.UploadDataAsync(url, Method, contentBytes);
+                webClient.UploadDataAsync(url, Method, contentBytes, responseCallBack);
             }
         }
 
         private void UploadDataCallback(object sender, UploadDataCompletedEventArgs e)
         {
+            var responseCallBack = (Action<Status>)e.UserState;
             if (e.Error != null)
             {
                 CLSLogger.LogMessage(MessageType.Error, $"Cloud Logging Service post message returned an error: {e.Error}");
-                InvokeResponseCallBackFailure();
+                InvokeResponseCallBackFailure(responseCallBack);
             }
             else
             {
@@ -77,22 +77,22 @@ namespace CLSCLientLibrary
                     var response = Encoding.UTF8.GetString(returnBytes);
                     var status = GetStatus(response);
                     CLSLogger.LogMessage(MessageType.Info, "Response from Cloud Logging Service: {0}", response);
-                    InvokeResponseCallBack(status);
+                    InvokeResponseCallBack(responseCallBack, status);
                 }
             }
         }
 
-        private void InvokeResponseCallBack(Status status)
+        private void InvokeResponseCallBack(Action<Status> responseCallBack, Status status)
         {
-            if (m_responseCallBack != null)
+            if (responseCallBack != null)
             {
-                m_responseCallBack(status);
+                responseCallBack(status);
             }
         }
 
-        private void InvokeResponseCallBackFailure()
+        private void InvokeResponseCallBackFailure(Action<Status> responseCallBack)
         {
-            InvokeResponseCallBack(Status.Failed);
+            InvokeResponseCallBack(responseCallBack, Status.Failed);
         }
 
         private Status GetStatus(string response)
@@ -102,6 +102,5 @@ namespace CLSCLientLibrary
 
         protected abstract NameValueCollection GetHeaders();
         private const string Method = "POST";
-        private Action<Status> m_responseCallBack;
     }
 }
