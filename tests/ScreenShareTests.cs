@@ -41,11 +41,19 @@ namespace Tests
         private readonly ScreenShareInit m_init = new ScreenShareInit();
         private readonly Telemetry m_telemetry = new Telemetry();
 
+        // A window closed on a live session ends it, and the engine reports that on its own thread:
+        // the report must pass before the next test's window listens, or that window takes it as its own.
         public void Dispose()
         {
-            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-                form.Close();
-            WaitFor(() => Application.OpenForms.Count == 0);
+            using (var events = new VisitorEvents())
+            {
+                bool connected = Visitor.GetSessionInfo().isConnected;
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                    form.Close();
+                WaitFor(() => Application.OpenForms.Count == 0);
+                if (connected)
+                    events.Next(EventCode.VisitorSessionEnded);
+            }
         }
 
         private static void WaitFor(Func<bool> condition)
@@ -101,16 +109,18 @@ namespace Tests
         public void Launch_ThroughTheNativeCallback_SendsTheValuesAsJson()
         {
             var records = new ConcurrentQueue<Dictionary<string, string>>();
-            TelemetryCallbackDelegate callback = (scenario, identifier, json) => records.Enqueue(new JavaScriptSerializer().Deserialize<Dictionary<string, string>>(json));
+            s_nativeCallback = (scenario, identifier, json) => records.Enqueue(new JavaScriptSerializer().Deserialize<Dictionary<string, string>>(json));
 
-            m_init.Launch(Marshal.GetFunctionPointerForDelegate(callback), "ProSeries", "2024", "E2E");
+            m_init.Launch(Marshal.GetFunctionPointerForDelegate(s_nativeCallback), "ProSeries", "2024", "E2E");
             WaitFor(() => records.Any(record => record.ContainsKey("SessionConnected")));
 
             ScreenShareHost host = Application.OpenForms.OfType<ScreenShareHost>().Single();
             Assert.Contains(records, record => record.ContainsKey("SessionStartedByVisitor"));
             Assert.Equal(Visitor.GetSessionInfo().key, Find(host, "sessionKeyLabel").Text);
-            GC.KeepAlive(callback);
         }
+
+        // A native host's callback outlives the window: the session it ends is still reported through it.
+        private static TelemetryCallbackDelegate s_nativeCallback;
 
         [Fact]
         public void AgentJoins_ShowsTheJoinedPanel_AndForToolsHubSharesTheWholeScreenWithTheBoxHidden()
