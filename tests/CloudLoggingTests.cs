@@ -151,6 +151,26 @@ namespace Tests
             var line = Assert.Single(Lines(m_fixture.LogPath, mark));
             Assert.EndsWith("y...\"", line);
             Assert.True(line.Length < 4096);
+
+            var longMessage = mark + new string('m', 5000);
+            Assert.Equal(Status.Succeeded, service.LogSync(longMessage, MessageType.Info, new Dictionary<string, string>(), new Dictionary<string, string> { { "big", "y" } }).CLSStatus);
+            Assert.Single(Lines(m_fixture.LogPath, longMessage));
+        }
+
+        [Fact]
+        public void LogSync_UnderATurkishCulture_ReadsTheSuccessAnswer()
+        {
+            var previous = Thread.CurrentThread.CurrentCulture;
+            var service = CloudLoggerServiceFactory.GetLoggingService(Token, "qbdt", "tracking", ShippedConfiguration);
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("tr-TR");
+                Assert.Equal(Status.Succeeded, service.LogSync(Guid.NewGuid().ToString(), MessageType.Info, new Dictionary<string, string>(), new Dictionary<string, string>()).CLSStatus);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = previous;
+            }
         }
 
         [Fact]
@@ -236,7 +256,7 @@ namespace Tests
         {
             public readonly List<string> Messages = new List<string>();
             public ICLSLogger Successor { get; set; }
-            public void LogMessage(MessageType type, string message, params object[] args) { Messages.Add(string.Format(message, args)); Successor?.LogMessage(type, message, args); }
+            public void LogMessage(MessageType type, string message, params object[] args) { Messages.Add(string.Format(message, args)); Assert.NotSame(this, Successor); Successor?.LogMessage(type, message, args); }
             public void LogErrorMessage(string message, params object[] args) { Messages.Add(string.Format(message, args)); Successor?.LogErrorMessage(message, args); }
             public void LogDebugMessage(string message, params object[] args) { Successor?.LogDebugMessage(message, args); }
         }
@@ -251,6 +271,9 @@ namespace Tests
 
             Assert.Contains(logger.Messages, m => m.StartsWith("WebRequestor type - CLSClientLibrary.TernWebRequest"));
             Assert.Contains("Message=WebRequestor type - CLSClientLibrary.TernWebRequest", File.ReadAllText(logFile));
+
+            CloudLoggerServiceFactory.GetLoggingService(Token, "qbdt", "tracking", ShippedConfiguration, logger);
+            Assert.Equal(2, logger.Messages.Count(m => m.StartsWith("WebRequestor type")));
         }
 
         [Fact]

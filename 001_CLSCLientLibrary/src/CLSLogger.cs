@@ -34,6 +34,10 @@ namespace CLSCLientLibrary
         public static void AddLogger(ICLSLogger logger)
         {
             if (logger == null) throw new ArgumentNullException(nameof(logger));
+            for (var current = m_headLogger; current != null; current = current.Successor)
+            {
+                if (current == logger) return;
+            }
 
             logger.Successor = m_headLogger;
             m_headLogger = logger;

@@ -97,7 +97,7 @@ namespace CLSCLientLibrary
 
         private Status GetStatus(string response)
         {
-            return response.ToUpper().Contains("STATUS TRACKING SUCCEEDED") ? Status.Succeeded : Status.Failed;
+            return response.ToUpperInvariant().Contains("STATUS TRACKING SUCCEEDED") ? Status.Succeeded : Status.Failed;
         }
 
         protected abstract NameValueCollection GetHeaders();

@@ -214,6 +214,7 @@ namespace CLSCLientLibrary
 					{
 						string error = $"Error Async- Payload upload. Details: {ex}.";
 						CLSLogger.LogMessage(MessageType.Error, error);
+						summaryStatus = Status.Failed;
 						if (Interlocked.Decrement(ref pendingPayloadCount) == 0)
 						{
 							var payload = GetUrlDecodedMessage(fullPayloadBuilder.ToString());
@@ -225,6 +226,7 @@ namespace CLSCLientLibrary
 					{
 						string error = $"Request not sent. Details: {ex}";
 						CLSLogger.LogMessage(MessageType.Error, error);
+						summaryStatus = Status.Failed;
 						if (Interlocked.Decrement(ref pendingPayloadCount) == 0)
 						{
 							var payload = GetUrlDecodedMessage(fullPayloadBuilder.ToString());
@@ -345,6 +347,7 @@ namespace CLSCLientLibrary
 
 			IDictionary<string, string> overflowBasicPayload;
 			basicPayload = GetBasicPayload(scenario, message, type, basicLogData, out overflowBasicPayload);
+			additionalLogData = new Dictionary<string, string>(additionalLogData);
 			AddOverFlowBasicPayLoadToAdditionalLogData(overflowBasicPayload, additionalLogData);
 
 			var basicPayloadLength = basicPayload.Length;
@@ -353,7 +356,7 @@ namespace CLSCLientLibrary
 			foreach (KeyValuePair<string, string> item in additionalLogData)
 			{
 				StringBuilder currentEventLogDataBuilder = new StringBuilder();
-				var key = item.Key;
+				var key = GetUrlEncodedMessage(item.Key);
 				var value = GetUrlEncodedMessage(DoubleQuote + item.Value + DoubleQuote);
 				currentEventLogDataBuilder.AppendFormat(KeyValueFormat, key, value);
 				int factDataLength = factDataBuilder.Length;
@@ -391,7 +394,7 @@ namespace CLSCLientLibrary
 		private string GetTruncatedPayload(StringBuilder factDataBuilder, int basicPayloadLength)
 		{
 			var factData = factDataBuilder.ToString();
-			var truncatedSize = MaxHttpLimitInBytes - basicPayloadLength - 5;//[5 -reserved for quotes and & sign] 
+			var truncatedSize = Math.Max(0, MaxHttpLimitInBytes - basicPayloadLength - 5);//[5 -reserved for quotes and & sign] 
 			var truncatedValue = string.Format("{0}...{1}&", factData.Substring(0, truncatedSize), GetUrlEncodedMessage(DoubleQuote));
 			return truncatedValue;
 		}
@@ -421,9 +424,9 @@ namespace CLSCLientLibrary
 			overflowBasicPayload = new Dictionary<string, string>();
 			StringBuilder payloadBuilder = new StringBuilder();
 			
-			payloadBuilder.AppendFormat(KeyValueFormat, AppName, DoubleQuote + m_appname + DoubleQuote);
-			payloadBuilder.AppendFormat(KeyValueFormat, AppContext, DoubleQuote + m_appcontext + DoubleQuote);
-			payloadBuilder.AppendFormat(KeyValueFormat, "scenario", DoubleQuote + scenario + DoubleQuote);
+			payloadBuilder.AppendFormat(KeyValueFormat, AppName, GetUrlEncodedMessage(DoubleQuote + m_appname + DoubleQuote));
+			payloadBuilder.AppendFormat(KeyValueFormat, AppContext, GetUrlEncodedMessage(DoubleQuote + m_appcontext + DoubleQuote));
+			payloadBuilder.AppendFormat(KeyValueFormat, "scenario", GetUrlEncodedMessage(DoubleQuote + scenario + DoubleQuote));
 			payloadBuilder.AppendFormat(KeyValueFormat, "message", GetUrlEncodedMessage(DoubleQuote + message + DoubleQuote));
 			payloadBuilder.AppendFormat(KeyValueFormat, "messagetype", DoubleQuote + type + DoubleQuote);
 			payloadBuilder.AppendFormat(KeyValueFormat, "token", m_token);
@@ -433,11 +436,11 @@ namespace CLSCLientLibrary
 			foreach (KeyValuePair<string, string> item in basicLogData)
 			{
 				var encodedValue = GetUrlEncodedMessage(DoubleQuote + item.Value + DoubleQuote);
-				var payload = string.Format(KeyValueFormat, item.Key, encodedValue);
+				var payload = string.Format(KeyValueFormat, GetUrlEncodedMessage(item.Key), encodedValue);
 
 				if ((length + payload.Length) < MaxHttpLimitInBytes)
 				{
-					payloadBuilder.AppendFormat(payload);
+					payloadBuilder.Append(payload);
 					length = payloadBuilder.ToString().Length;
 				}
 				else

@@ -150,7 +150,7 @@ namespace CLSCLientLibrary
             }
         }
         private bool ShouldInclude(string token) {
-            return (token.Length<MaxTokenLength && !m_tokenList.Contains(token));
+            return (token.Length<=MaxTokenLength && !m_tokenList.Contains(token));
 
 		}
         private static string[] DecryptTokenList(string tokenList)
