@@ -27,7 +27,7 @@ namespace QBInstallv2
                     break;
             }
 
-            Close();
+            Loaded += (sender, e) => Close();
         }       
     }
 }
