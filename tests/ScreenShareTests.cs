@@ -169,7 +169,7 @@ namespace Tests
         {
             ScreenShareHost host = Launch();
             string key = Visitor.GetSessionInfo().key;
-            string url = $"https://www.glance.net/?username=agent@example.com&key={key}1";
+            string url = $"https://www.glance.net/?username=agent%40example.com&key={key}1";
 
             Agent.RequestVideo("agent@example.com");
             WaitFor(() => Application.OpenForms.OfType<VideoViewer>().Any());

@@ -109,8 +109,8 @@ namespace Intuit.FENRIZA.ScreenShare
         /// <param name="enviromnment">Environment like Staging, E2E, Sandbox and Production</param>
         public ScreenShareHost(string productName, string taxYear, string enviromnment)
         {
-            // Every step sits inside a catch that discards the exception, so a step that throws
-            // skips all the steps after it without any log entry.
+            // Every step sits inside one catch that logs the exception, so a step that throws
+            // skips all the steps after it.
             try
             {
                 InitializeComponent();
@@ -158,7 +158,11 @@ namespace Intuit.FENRIZA.ScreenShare
                     Cef.Initialize(settings);
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                var logger = Factory.GetInstance<ILogger>();
+                logger.LogError("Error in the constructor of the ScreenShareHost - {0}", ex.Message);
+            }
         }
 
         /// <summary>
@@ -182,7 +186,7 @@ namespace Intuit.FENRIZA.ScreenShare
                 if (Product.ToUpper() == "QBTOOLSHUB")
                 {
                     groupIdInt = 20113;
-                    if (clientConfig.Environment.ToUpper().Equals("PRODUCTION"))
+                    if (clientConfig.Environment.ToUpperInvariant().Equals("PRODUCTION"))
                     {
                         environment = "https://selfhelp.example/prod/config.json";
                     }
@@ -199,7 +203,7 @@ namespace Intuit.FENRIZA.ScreenShare
                 else
                 {
                     groupIdInt = 20113;
-                    if (clientConfig.Environment.ToUpper().Equals("PRODUCTION"))
+                    if (clientConfig.Environment.ToUpperInvariant().Equals("PRODUCTION"))
                     {
                         environment = "https://selfhelp.example/prod/config.json";
                     }
@@ -210,8 +214,10 @@ namespace Intuit.FENRIZA.ScreenShare
                     // DownloadString blocks the calling thread, here the constructor's, until the
                     // download completes or throws. A failure is logged below and leaves groupId
                     // empty.
-                    WebClient client = new WebClient();
-                    glanceConfig = client.DownloadString(environment);
+                    using (WebClient client = new WebClient())
+                    {
+                        glanceConfig = client.DownloadString(environment);
+                    }
                 }
 
                 JavaScriptSerializer js = new JavaScriptSerializer();
@@ -482,7 +488,7 @@ namespace Intuit.FENRIZA.ScreenShare
                                         // request reuses it and just loads the new URL.
                                         videoViewer = new VideoViewer(this);
                                     }
-                                    String url = "https://" + glanceServer + "/?username=" + email + "&key=" + agentSessionKey;
+                                    String url = "https://" + glanceServer + "/?username=" + Uri.EscapeDataString(email) + "&key=" + Uri.EscapeDataString(agentSessionKey);
                                     videoViewer.LoadURL(url);
                                 }
                                 break;

@@ -34,6 +34,7 @@ namespace Intuit.FENRIZA.ScreenShare
                     }
                     catch (Exception ex)
                     {
+                        screenShareHostObj.Dispose();
                         ILogger logger = Factory.GetInstance<ILogger>();
                         logger.LogError("Error in Launching the Screen Share component - {0}", ex.Message);
                     }
@@ -71,6 +72,7 @@ namespace Intuit.FENRIZA.ScreenShare
                     }
                     catch (Exception ex)
                     {
+                        screenShareHostObj.Dispose();
                         ILogger logger = Factory.GetInstance<ILogger>();
                         logger.LogError("Error in Launching the Screen Share component - {0}", ex.Message);
                         throw;
