@@ -99,7 +99,7 @@ internal struct __crt_locale_pointers
 {
     private Int64 alignmentMember;
 }
-namespace d
+namespace CrtImplementationDetails
 {
     [StructLayout(LayoutKind.Sequential, Size = 8)]
     [NativeCppClass]

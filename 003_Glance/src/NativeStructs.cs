@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
 
-#region ints
+#region Native engine types
 [StructLayout(LayoutKind.Sequential, Size = 104)]
 [NativeCppClass]
 [UnsafeValueType]
