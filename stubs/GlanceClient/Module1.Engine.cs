@@ -294,8 +294,8 @@ internal partial class Module1
             Raise(EventCode.EventChildSessionEnded, EventType.EventInfo, "Child session ended", "sessiontype", sessionType);
     }
 
-    internal static void SetFlagOn(bool pause) { lock (Lock) Visitor.paused = pause; }
-    internal static void SetFlagOff(bool enable) { lock (Lock) Visitor.rcEnabled = enable; }
+    internal static void VisitorPause(bool pause) { lock (Lock) Visitor.paused = pause; }
+    internal static void VisitorEnableRC(bool enable) { lock (Lock) Visitor.rcEnabled = enable; }
 
     // Presence
 

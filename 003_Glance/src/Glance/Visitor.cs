@@ -17,7 +17,7 @@ namespace Glance
         {
             try
             {
-                Module1.SetFlagOn(pause);
+                Module1.VisitorPause(pause);
             }
             catch (Exception ex)
             {
@@ -29,7 +29,7 @@ namespace Glance
         {
             try
             {
-                Module1.SetFlagOff(enable);
+                Module1.VisitorEnableRC(enable);
             }
             catch (Exception ex)
             {
