@@ -6,35 +6,35 @@ namespace Glance
     {
         public static void Join()
         {
-            Module1.Raise(EventCode.VisitorAgentJoinedEvent, EventType.EventInfo, "Agent joined the session");
+            NativeEngine.Raise(EventCode.VisitorAgentJoinedEvent, EventType.EventInfo, "Agent joined the session");
         }
 
         // Asks for HD video: a child session of type agentVideoHD with a key of its own.
         public static void RequestVideo(string username)
         {
             string key;
-            lock (Module1.Lock)
+            lock (NativeEngine.Lock)
             {
-                Module1.Visitor.childSessions.Add("agentVideoHD");
-                key = Module1.Visitor.key + "1";
+                NativeEngine.Visitor.childSessions.Add("agentVideoHD");
+                key = NativeEngine.Visitor.key + "1";
             }
-            Module1.Raise(EventCode.VisitorAgentPasswordNeeded, EventType.EventInfo, "Agent video", "sessiontype", "agentVideoHD", "username", username, "sessionkey", key);
+            NativeEngine.Raise(EventCode.VisitorAgentPasswordNeeded, EventType.EventInfo, "Agent video", "sessiontype", "agentVideoHD", "username", username, "sessionkey", key);
         }
 
         public static void SwitchAgent()
         {
-            Module1.Raise(EventCode.VisitorSwitchAgent, EventType.EventInfo, "Another agent took over");
+            NativeEngine.Raise(EventCode.VisitorSwitchAgent, EventType.EventInfo, "Another agent took over");
         }
 
         public static void EndSession(string reason = "2")
         {
-            Module1.Disconnect(reason);
+            NativeEngine.Disconnect(reason);
         }
 
         public static void FailConnection(string error)
         {
-            lock (Module1.Lock) Module1.Visitor.connected = false;
-            Module1.Raise(EventCode.VisitorConnectionExceptionEvent, EventType.EventError, "Connection failed", "error", error);
+            lock (NativeEngine.Lock) NativeEngine.Visitor.connected = false;
+            NativeEngine.Raise(EventCode.VisitorConnectionExceptionEvent, EventType.EventError, "Connection failed", "error", error);
         }
     }
 }

@@ -13,14 +13,14 @@ namespace Glance
 
         public unsafe GuestSession()
         {
-            nativeGuestSession = Module1.GuestSessionCreate();
+            nativeGuestSession = NativeEngine.GuestSessionCreate();
         }
 
         private unsafe void OnDestroy()
         {
             if (nativeGuestSession != null)
             {
-                Module1.Delete(nativeGuestSession);
+                NativeEngine.Delete(nativeGuestSession);
                 nativeGuestSession = null;
             }
         }

@@ -15,14 +15,14 @@ namespace Glance
         public unsafe HostSession(User user)
         {
             this.user = user;
-            nativeHostSession = Module1.HostSessionCreate(user.nativeUser);
+            nativeHostSession = NativeEngine.HostSessionCreate(user.nativeUser);
         }
 
         private unsafe void OnDestroy()
         {
             if (nativeHostSession != null)
             {
-                Module1.Delete(nativeHostSession);
+                NativeEngine.Delete(nativeHostSession);
                 nativeHostSession = null;
             }
         }

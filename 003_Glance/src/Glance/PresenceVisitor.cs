@@ -14,11 +14,11 @@ namespace Glance
         {
             try
             {
-                Module1.PresenceVisitorConnect();
+                NativeEngine.PresenceVisitorConnect();
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
 
@@ -29,11 +29,11 @@ namespace Glance
         {
             try
             {
-                Module1.PresenceVisitorDisconnect();
+                NativeEngine.PresenceVisitorDisconnect();
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
 
@@ -44,11 +44,11 @@ namespace Glance
         {
             try
             {
-                Module1.PresenceVisitorSignalVisibility(visible);
+                NativeEngine.PresenceVisitorSignalVisibility(visible);
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
     }

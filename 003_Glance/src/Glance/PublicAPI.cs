@@ -44,10 +44,10 @@ namespace Glance
 
         internal unsafe Event(_Glance.Event* e)
         {
-            code = (EventCode)Module1.EventGetCode(e);
-            type = (EventType)Module1.EventGetType(e);
-            message = Module1.EventGetMessage(e);
-            properties = new Dictionary<string, string>(Module1.EventGetProperties(e));
+            code = (EventCode)NativeEngine.EventGetCode(e);
+            type = (EventType)NativeEngine.EventGetType(e);
+            message = NativeEngine.EventGetMessage(e);
+            properties = new Dictionary<string, string>(NativeEngine.EventGetProperties(e));
         }
 
         protected virtual void Dispose(bool disposing)

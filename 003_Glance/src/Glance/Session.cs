@@ -24,11 +24,11 @@ namespace Glance
             int count = 0;
             try
             {
-                count = Module1.SessionGetDisplayCount();
+                count = NativeEngine.SessionGetDisplayCount();
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
             return count;
         }
@@ -41,11 +41,11 @@ namespace Glance
             int main = 0;
             try
             {
-                main = Module1.SessionGetMainMonitor();
+                main = NativeEngine.SessionGetMainMonitor();
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
             return main;
         }
@@ -57,11 +57,11 @@ namespace Glance
         {
             try
             {
-                Module1.SessionIdentifyMonitors();
+                NativeEngine.SessionIdentifyMonitors();
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
 
@@ -73,11 +73,11 @@ namespace Glance
             _Glance.DisplayType type = default(_Glance.DisplayType);
             try
             {
-                type = Module1.SessionGetDisplayType(n);
+                type = NativeEngine.SessionGetDisplayType(n);
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
             return (DisplayType)type;
         }
@@ -93,11 +93,11 @@ namespace Glance
             try
             {
                 _Glance.Action a = (_Glance.Action)action;
-                yes = Module1.SessionCanInvokeAction(glanceSession(), a);
+                yes = NativeEngine.SessionCanInvokeAction(glanceSession(), a);
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
             return yes;
         }
@@ -110,11 +110,11 @@ namespace Glance
             try
             {
                 _Glance.Action a = (_Glance.Action)action;
-                Module1.SessionInvokeAction(glanceSession(), a);
+                NativeEngine.SessionInvokeAction(glanceSession(), a);
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
 
@@ -130,11 +130,11 @@ namespace Glance
         {
             try
             {
-                Module1.SessionDrawGesture(glanceSession(), x, y, width, height, fade);
+                NativeEngine.SessionDrawGesture(glanceSession(), x, y, width, height, fade);
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
 
@@ -146,11 +146,11 @@ namespace Glance
         {
             try
             {
-                Module1.SessionDimViewer(glanceSession(), dim);
+                NativeEngine.SessionDimViewer(glanceSession(), dim);
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
 
@@ -161,11 +161,11 @@ namespace Glance
         {
             try
             {
-                Module1.SessionEnd(glanceSession());
+                NativeEngine.SessionEnd(glanceSession());
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
 
@@ -219,7 +219,7 @@ namespace Glance
                 return;
             Point topLeft = elem.PointToScreen(new Point(0, 0));
             Point bottomRight = elem.PointToScreen(new Point(elem.RenderSize.Width, elem.RenderSize.Height));
-            Module1.NativeWindowRegionAdd(windowToRegion, source.Handle, (int)topLeft.X, (int)topLeft.Y, (int)bottomRight.X, (int)bottomRight.Y);
+            NativeEngine.NativeWindowRegionAdd(windowToRegion, source.Handle, (int)topLeft.X, (int)topLeft.Y, (int)bottomRight.X, (int)bottomRight.Y);
         }
 
         /// <summary>

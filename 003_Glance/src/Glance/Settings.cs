@@ -20,18 +20,18 @@ namespace Glance
 
         public unsafe Settings()
         {
-            nativeSettings = Module1.SettingsCreate();
+            nativeSettings = NativeEngine.SettingsCreate();
         }
 
         public unsafe void Set(string name, string value)
         {
             try
             {
-                Module1.SettingsSet(nativeSettings, name, value);
+                NativeEngine.SettingsSet(nativeSettings, name, value);
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
 
@@ -40,11 +40,11 @@ namespace Glance
             string value = null;
             try
             {
-                value = Module1.SettingsGet(nativeSettings, name);
+                value = NativeEngine.SettingsGet(nativeSettings, name);
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
             return value;
         }
@@ -53,7 +53,7 @@ namespace Glance
         {
             if (nativeSettings != null)
             {
-                Module1.Delete(nativeSettings);
+                NativeEngine.Delete(nativeSettings);
                 nativeSettings = null;
             }
         }
@@ -67,11 +67,11 @@ namespace Glance
         {
             try
             {
-                Module1.SettingsInstall(nativeSettings);
+                NativeEngine.SettingsInstall(nativeSettings);
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
 
@@ -79,11 +79,11 @@ namespace Glance
         {
             try
             {
-                Module1.SettingsUninstall(nativeSettings);
+                NativeEngine.SettingsUninstall(nativeSettings);
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
 
@@ -92,11 +92,11 @@ namespace Glance
             Settings.DriverStatus kmdrvStatus = Settings.DriverStatus.DriverNotInstalled;
             try
             {
-                kmdrvStatus = (Settings.DriverStatus)Module1.SettingsCheckInstall(nativeSettings);
+                kmdrvStatus = (Settings.DriverStatus)NativeEngine.SettingsCheckInstall(nativeSettings);
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
             return kmdrvStatus;
         }

@@ -11,14 +11,14 @@ namespace Glance
 
         public unsafe User()
         {
-            nativeUser = Module1.UserCreate();
+            nativeUser = NativeEngine.UserCreate();
         }
 
         private unsafe void OnDestroy()
         {
             if (nativeUser != null)
             {
-                Module1.Delete(nativeUser);
+                NativeEngine.Delete(nativeUser);
                 nativeUser = null;
             }
         }
@@ -32,28 +32,28 @@ namespace Glance
         {
             try
             {
-                Module1.UserAuthenticate(nativeUser);
+                NativeEngine.UserAuthenticate(nativeUser);
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
 
         public unsafe bool Authenticated()
         {
-            return Module1.UserAuthenticated(nativeUser);
+            return NativeEngine.UserAuthenticated(nativeUser);
         }
 
         public unsafe void Logout()
         {
             try
             {
-                Module1.UserLogout(nativeUser);
+                NativeEngine.UserLogout(nativeUser);
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
 

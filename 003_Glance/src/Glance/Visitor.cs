@@ -17,11 +17,11 @@ namespace Glance
         {
             try
             {
-                Module1.VisitorPause(pause);
+                NativeEngine.VisitorPause(pause);
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
 
@@ -29,11 +29,11 @@ namespace Glance
         {
             try
             {
-                Module1.VisitorEnableRC(enable);
+                NativeEngine.VisitorEnableRC(enable);
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
 
@@ -42,11 +42,11 @@ namespace Glance
             int count = 0;
             try
             {
-                count = Module1.VisitorGetDisplayCount();
+                count = NativeEngine.VisitorGetDisplayCount();
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
             return count;
         }
@@ -56,11 +56,11 @@ namespace Glance
             int main = 0;
             try
             {
-                main = Module1.VisitorGetMainMonitor();
+                main = NativeEngine.VisitorGetMainMonitor();
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
             return main;
         }
@@ -69,11 +69,11 @@ namespace Glance
         {
             try
             {
-                Module1.VisitorIdentifyMonitors();
+                NativeEngine.VisitorIdentifyMonitors();
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
 
@@ -82,11 +82,11 @@ namespace Glance
             _Glance.DisplayType type = default(_Glance.DisplayType);
             try
             {
-                type = Module1.VisitorGetDisplayType(n);
+                type = NativeEngine.VisitorGetDisplayType(n);
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
             return (DisplayType)type;
         }
@@ -135,7 +135,7 @@ namespace Glance
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
 
@@ -147,7 +147,7 @@ namespace Glance
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
 
@@ -155,11 +155,11 @@ namespace Glance
         {
             try
             {
-                Module1.VisitorInit(groupId, token, name, email, phone);
+                NativeEngine.VisitorInit(groupId, token, name, email, phone);
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
 
@@ -167,11 +167,11 @@ namespace Glance
         {
             try
             {
-                Module1.VisitorStartSession();
+                NativeEngine.VisitorStartSession();
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
 
@@ -180,11 +180,11 @@ namespace Glance
             SessionInfo info = default(SessionInfo);
             try
             {
-                info = Module1.VisitorGetSessionInfo();
+                info = NativeEngine.VisitorGetSessionInfo();
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
             return info;
         }
@@ -193,11 +193,11 @@ namespace Glance
         {
             try
             {
-                Module1.VisitorShowDisplay(displayParams);
+                NativeEngine.VisitorShowDisplay(displayParams);
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
 
@@ -206,11 +206,11 @@ namespace Glance
             string name = null;
             try
             {
-                name = Module1.VisitorGetDisplayName(n);
+                name = NativeEngine.VisitorGetDisplayName(n);
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
             return name;
         }
@@ -219,11 +219,11 @@ namespace Glance
         {
             try
             {
-                Module1.VisitorLeaveChildSession(sessionType);
+                NativeEngine.VisitorLeaveChildSession(sessionType);
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
 
@@ -231,11 +231,11 @@ namespace Glance
         {
             try
             {
-                Module1.VisitorEndSession();
+                NativeEngine.VisitorEndSession();
             }
             catch (Exception ex)
             {
-                Module1.HandleException(ex);
+                NativeEngine.HandleException(ex);
             }
         }
 

@@ -65,9 +65,9 @@ namespace Glance
             };
             _Glance.GlanceSession* sessioni = this.sessioni;
             if (sessioni != null)
-                Module1.SessionSetMasker(sessioni, this.maskingCallbackDelegate, null);     // Set the masking callback within the session
+                NativeEngine.SessionSetMasker(sessioni, this.maskingCallbackDelegate, null);     // Set the masking callback within the session
             else
-                Module1.VisitorSetMasker(this.maskingCallbackDelegate, null);
+                NativeEngine.VisitorSetMasker(this.maskingCallbackDelegate, null);
         }
 
         public unsafe void CheckRemoveMaskingCallback()
@@ -77,9 +77,9 @@ namespace Glance
                 this.maskingCallbackDelegate = null;
                 _Glance.GlanceSession* sessioni = this.sessioni;
                 if (sessioni != null)
-                    Module1.SessionSetMasker(sessioni, null, null);     // Remove the masking callback within the session
+                    NativeEngine.SessionSetMasker(sessioni, null, null);     // Remove the masking callback within the session
                 else
-                    Module1.VisitorSetMasker(null, null);
+                    NativeEngine.VisitorSetMasker(null, null);
             }
         }
     }

@@ -1,6 +1,6 @@
 // Stand-in for the native screen-share client engine that the real Glance assembly links in.
 // Plain, in memory: every native object is a small block of unmanaged memory whose state lives here,
-// and events reach the wrapper on the engine's own thread through Module1._EventHandler.
+// and events reach the wrapper on the engine's own thread through NativeEngine._EventHandler.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -11,7 +11,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Glance;
 
-internal partial class Module1
+internal partial class NativeEngine
 {
     internal class EngineEvent
     {

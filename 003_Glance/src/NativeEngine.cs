@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 
-internal partial class Module1
+internal partial class NativeEngine
 {
     internal static void HandleException(Exception e)
     {
