@@ -92,8 +92,7 @@ namespace Glance
             bool yes = false;
             try
             {
-                _Glance.Action a = (_Glance.Action)action;
-                yes = NativeEngine.SessionCanInvokeAction(glanceSession(), a);
+                yes = NativeEngine.SessionCanInvokeAction(glanceSession(), (_Glance.Action)action);
             }
             catch (Exception ex)
             {
@@ -109,8 +108,7 @@ namespace Glance
         {
             try
             {
-                _Glance.Action a = (_Glance.Action)action;
-                NativeEngine.SessionInvokeAction(glanceSession(), a);
+                NativeEngine.SessionInvokeAction(glanceSession(), (_Glance.Action)action);
             }
             catch (Exception ex)
             {
@@ -189,11 +187,10 @@ namespace Glance
             }
             remove
             {
-                _MaskingInfo masker = _maskingInfo;
-                if (masker != null)
+                if (_maskingInfo != null)
                 {
-                    masker.onMaskRegion -= value;
-                    masker.CheckRemoveMaskingCallback();
+                    _maskingInfo.onMaskRegion -= value;
+                    _maskingInfo.CheckRemoveMaskingCallback();
                 }
             }
         }

@@ -8,7 +8,7 @@ namespace Glance
     public partial class _MaskingInfo
     {
         public Session session;
-        public unsafe _Glance.GlanceSession* sessioni;
+        public unsafe _Glance.GlanceSession* nativeSession;
         public Dictionary<Dispatcher, List<UIElement>> maskedElements;
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -16,8 +16,8 @@ namespace Glance
         public MaskingCallbackDelegate maskingCallbackDelegate;
         public Session.OnMaskRegionHandler onMaskRegion;
 
-        public unsafe _MaskingInfo() { session = null; sessioni = null; }
-        public unsafe _MaskingInfo(Session ssn, _Glance.GlanceSession* ssni) { session = ssn; sessioni = ssni; }
+        public unsafe _MaskingInfo() { session = null; nativeSession = null; }
+        public unsafe _MaskingInfo(Session session, _Glance.GlanceSession* nativeSession) { this.session = session; this.nativeSession = nativeSession; }
 
         public void SetMaskedElements(List<UIElement> elements)
         {
@@ -63,9 +63,8 @@ namespace Glance
                 }
                 return true;
             };
-            _Glance.GlanceSession* sessioni = this.sessioni;
-            if (sessioni != null)
-                NativeEngine.SessionSetMasker(sessioni, this.maskingCallbackDelegate, null);     // Set the masking callback within the session
+            if (this.nativeSession != null)
+                NativeEngine.SessionSetMasker(this.nativeSession, this.maskingCallbackDelegate, null);     // Set the masking callback within the session
             else
                 NativeEngine.VisitorSetMasker(this.maskingCallbackDelegate, null);
         }
@@ -75,9 +74,8 @@ namespace Glance
             if (this.onMaskRegion == null && this.maskedElements == null)
             {
                 this.maskingCallbackDelegate = null;
-                _Glance.GlanceSession* sessioni = this.sessioni;
-                if (sessioni != null)
-                    NativeEngine.SessionSetMasker(sessioni, null, null);     // Remove the masking callback within the session
+                if (this.nativeSession != null)
+                    NativeEngine.SessionSetMasker(this.nativeSession, null, null);     // Remove the masking callback within the session
                 else
                     NativeEngine.VisitorSetMasker(null, null);
             }
