@@ -150,7 +150,7 @@ internal partial class NativeEngine
     private static _Glance.Action StateOf(_Glance.Action action)
     {
         int n = (int)action;
-        return n >= 4 && n % 2 == 1 ? (_Glance.Action)(n - 1) : action;
+        return n >= (int)_Glance.Action.ActionPause && n % 2 == 1 ? (_Glance.Action)(n - 1) : action;
     }
 
     internal static unsafe bool SessionCanInvokeAction(_Glance.GlanceSession* s, _Glance.Action action)
