@@ -83,7 +83,6 @@ namespace CLSCLientLibrary
 			try
 			{ 
 				string basicPayload;
-				List<string> payloads = new List<string>();
 				var incrementalPayloadList = GetPayloads(scenario, message, type, basicLogData, additionalLogData, out basicPayload);
 				var summaryStatus = Status.Succeeded;
 				StringBuilder fullPayloadBuilder = new StringBuilder();
@@ -96,7 +95,6 @@ namespace CLSCLientLibrary
 				{
 					CLSLogger.LogDebugMessage("Incremental Payload to be sent: {0}", GetUrlDecodedMessage(incrementalPayload));
 					string finalPayload = basicPayload.Trim('&') + "&" + incrementalPayload.Trim('&');
-					payloads.Add(finalPayload);
 					fullPayloadBuilder.Append("&" + incrementalPayload.Trim('&'));
 
 					try
@@ -165,8 +163,6 @@ namespace CLSCLientLibrary
 		{
 			try
 			{
-				List<string> payloads = new List<string>();
-
 				string basicPayload;
 				var incrementalPayloadList = GetPayloads(scenario, message, type, basicLogData, additionalLogData, out basicPayload);
 				var summaryStatus = Status.Succeeded;
@@ -182,7 +178,6 @@ namespace CLSCLientLibrary
 				{
 					CLSLogger.LogDebugMessage("Incremental Payload to be sent: {0}", GetUrlDecodedMessage(incrementalPayload));
 					string finalPayload = basicPayload.Trim('&') + "&" + incrementalPayload.Trim('&');
-					payloads.Add(finalPayload);
 					fullPayloadBuilder.Append("&" + incrementalPayload.Trim('&'));
 
 					try
@@ -430,7 +425,7 @@ namespace CLSCLientLibrary
 			payloadBuilder.AppendFormat(KeyValueFormat, "message", GetUrlEncodedMessage(DoubleQuote + message + DoubleQuote));
 			payloadBuilder.AppendFormat(KeyValueFormat, "messagetype", DoubleQuote + type + DoubleQuote);
 			payloadBuilder.AppendFormat(KeyValueFormat, "token", m_token);
-			payloadBuilder.AppendFormat(KeyValueFormat, "tid", DoubleQuote + GetTranstionId() + DoubleQuote);
+			payloadBuilder.AppendFormat(KeyValueFormat, "tid", DoubleQuote + GetTransactionId() + DoubleQuote);
 
 			var length = payloadBuilder.ToString().Length;
 			foreach (KeyValuePair<string, string> item in basicLogData)
@@ -452,7 +447,7 @@ namespace CLSCLientLibrary
 			return payloadBuilder.ToString();
 		}
 
-		private string GetTranstionId()
+		private string GetTransactionId()
 		{
 			return Guid.NewGuid().ToString("D", CultureInfo.InvariantCulture);
 		}
