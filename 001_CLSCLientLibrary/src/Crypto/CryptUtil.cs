@@ -16,10 +16,10 @@ namespace CLSCLientLibrary.Crypto
 
         public byte[] DecryptData(byte[] cipherText)
         {
-            return DecryptStringFromBytes(cipherText,Key,IV);
+            return DecryptData(cipherText,Key,IV);
         }
 
-        private byte[] DecryptStringFromBytes(byte[] cipherText, byte[] Key, byte[] IV)
+        private byte[] DecryptData(byte[] cipherText, byte[] Key, byte[] IV)
         {
             // Check arguments. 
             if (cipherText == null || cipherText.Length <= 0)
@@ -85,11 +85,11 @@ namespace CLSCLientLibrary.Crypto
                 aesAlg.Key = Key;
                 aesAlg.IV = IV;
                 // Create an encryptor to perform the stream transform. 
-                ICryptoTransform sourceTransform = aesAlg.CreateEncryptor(aesAlg.Key, aesAlg.IV);
+                ICryptoTransform encryptor = aesAlg.CreateEncryptor(aesAlg.Key, aesAlg.IV);
                 // Create the streams used for encryption. 
                 using (MemoryStream boundStream = new MemoryStream())
                 {
-                    using (CryptoStream csEncrypt = new CryptoStream(boundStream, sourceTransform, CryptoStreamMode.Write))
+                    using (CryptoStream csEncrypt = new CryptoStream(boundStream, encryptor, CryptoStreamMode.Write))
                     {
                         using (BinaryWriter swEncrypt = new BinaryWriter(csEncrypt))
                         {
