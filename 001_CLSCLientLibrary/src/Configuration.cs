@@ -79,20 +79,20 @@ namespace CLSCLientLibrary
 		{
 			try
 			{
-                var APIClientElement = libraryConfigurationElement.Element(APIClientConst);
-				if (APIClientElement != null)
+                var apiClientElement = libraryConfigurationElement.Element(APIClientConst);
+				if (apiClientElement != null)
 				{
-                    var Name = APIClientElement.Element(APIClientNameConst).Value; 
-                    var AKey = APIClientElement.Element(APIKeyConst).Value;
-                    var Header = APIClientElement.Element(APIRequestHeaderConst).Value;
-                    var HeaderValue = APIClientElement.Element(APIRequestHeaderValueConst).Value;
-                    var GatewayUrl = APIClientElement.Element(APIGatewayUrlConst).Value;
+                    var name = apiClientElement.Element(APIClientNameConst).Value;
+                    var apiKey = apiClientElement.Element(APIKeyConst).Value;
+                    var header = apiClientElement.Element(APIRequestHeaderConst).Value;
+                    var headerValue = apiClientElement.Element(APIRequestHeaderValueConst).Value;
+                    var gatewayUrl = apiClientElement.Element(APIGatewayUrlConst).Value;
                     m_apiClient = new APIClient(
-                        clientName: APIClientElement.Element(APIClientNameConst).Value,
-                        clientKey: DecryptKey(APIClientElement.Element(APIKeyConst).Value),
-                        header: APIClientElement.Element(APIRequestHeaderConst).Value,
-                        headerValue: APIClientElement.Element(APIRequestHeaderValueConst).Value,
-                        url: APIClientElement.Element(APIGatewayUrlConst).Value);
+                        clientName: name,
+                        clientKey: DecryptKey(apiKey),
+                        header: header,
+                        headerValue: headerValue,
+                        url: gatewayUrl);
                 }
 			}
 
