@@ -170,7 +170,7 @@ namespace Intuit.FENRIZA.ScreenShare
         /// </summary>
         public void GetGroupIdFromConfig()
         {
-            string environment = string.Empty;
+            string configUrl = string.Empty;
             string glanceConfig = string.Empty;
 
             //Code to fetch and store config settings
@@ -188,11 +188,11 @@ namespace Intuit.FENRIZA.ScreenShare
                     groupIdInt = 20113;
                     if (clientConfig.Environment.ToUpperInvariant().Equals("PRODUCTION"))
                     {
-                        environment = "https://selfhelp.example/prod/config.json";
+                        configUrl = "https://selfhelp.example/prod/config.json";
                     }
                     else
                     {
-                        environment = "https://selfhelp.example/e2e/config.json";
+                        configUrl = "https://selfhelp.example/e2e/config.json";
                     }
 
                     // Uses the entry assembly's location, so the file is looked up beside the host
@@ -205,18 +205,18 @@ namespace Intuit.FENRIZA.ScreenShare
                     groupIdInt = 20113;
                     if (clientConfig.Environment.ToUpperInvariant().Equals("PRODUCTION"))
                     {
-                        environment = "https://selfhelp.example/prod/config.json";
+                        configUrl = "https://selfhelp.example/prod/config.json";
                     }
                     else
                     {
-                        environment = "https://selfhelp.example/e2e/config.json";
+                        configUrl = "https://selfhelp.example/e2e/config.json";
                     }
                     // DownloadString blocks the calling thread, here the constructor's, until the
                     // download completes or throws. A failure is logged below and leaves groupId
                     // empty.
                     using (WebClient client = new WebClient())
                     {
-                        glanceConfig = client.DownloadString(environment);
+                        glanceConfig = client.DownloadString(configUrl);
                     }
                 }
 
@@ -537,7 +537,7 @@ namespace Intuit.FENRIZA.ScreenShare
                 // Runs after the synchronous Invoke returns, for any error or fatal event
                 // regardless of code. These events therefore get this telemetry in addition to
                 // anything their case sent.
-                if (ge.type == EventType.EventError || ge.type == EventType.EventError || ge.type == EventType.ErrorFatal)
+                if (ge.type == EventType.EventError || ge.type == EventType.ErrorFatal)
                 {
                     Dictionary<string, string> values = new Dictionary<string, string>
                                 {
@@ -611,7 +611,7 @@ namespace Intuit.FENRIZA.ScreenShare
                 // Sends the new state before the flag flips, so if EnableRC throws, the flag, the
                 // caption and the telemetry all stay unchanged.
                 Glance.Visitor.EnableRC(!controlEnabled);
-                controlEnabled =! controlEnabled;
+                controlEnabled = !controlEnabled;
                 if (controlEnabled)
                 {
                     values.Add("ControlGivenByVisitor", "true");
